@@ -455,18 +455,16 @@ namespace UnityEngine
         {
             frameCount++;
             Time.Advance(dt);
-            var behaviours = All<MonoBehaviour>();
+            // Start runs before a component's first FixedUpdate or trigger message too, as in Unity.
+            StartNew();
             if (Time.deltaTime > 0)
             {
-                foreach (var mb in behaviours) if (mb.enabled) mb.Call("FixedUpdate");
+                foreach (var mb in All<MonoBehaviour>()) if (mb.started && mb.enabled) mb.Call("FixedUpdate");
                 Physics.Step(Time.deltaTime);
             }
-            foreach (var mb in All<MonoBehaviour>())
-                if (!mb.started && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy)
-                {
-                    mb.started = true;
-                    mb.Call("Start");
-                }
+            // Agents move before the scripts' Update (Unity's AI update), so a turn made in Update stands.
+            AI.NavMeshAgent.StepAll();
+            StartNew();
             foreach (var mb in All<MonoBehaviour>()) if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) mb.Call("Update");
             foreach (var inv in invokes.ToList())
             {
@@ -482,10 +480,19 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             Animator.StepAll();
             ParticleSystem.StepAll();
-            AI.NavMeshAgent.StepAll();
             foreach (var mb in All<MonoBehaviour>()) if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) mb.Call("LateUpdate");
             EndOfFrame();
             Input.EndFrame();
+        }
+
+        static void StartNew()
+        {
+            foreach (var mb in All<MonoBehaviour>())
+                if (!mb.started && mb.awoken && mb.enabled && mb.gameObject.activeInHierarchy)
+                {
+                    mb.started = true;
+                    mb.Call("Start");
+                }
         }
 
         static void CallMethod(MonoBehaviour mb, string method)
