@@ -45,7 +45,7 @@ public class Skill_MKey : MonoBehaviour
         skillmanager.mkeyCount--;
         skillmanager.SaveSkill("MasterKey", skillmanager.mkeyCount);
 
-        StartCoroutine(GateAction());
+        playerscript.StartCoroutine(GateAction());
 
         mkey = playerscript.keycollected;
 
