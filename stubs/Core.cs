@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { None = 0, DontSave = 52 }
     public class SerializeField : Attribute { }
     public class HideInInspector : Attribute { }
     public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
@@ -252,7 +252,7 @@ namespace UnityEngine
         static List<Coroutine> coroutines = new List<Coroutine>();
         static int deferDepth;
         static List<GameObject> pending = new List<GameObject>();
-        public static int frameCount { get; private set; }
+        static int frameCount;
         /// <summary>Exceptions thrown by the scripts, logged and swallowed as the engine does.</summary>
         public static List<Exception> errors = new List<Exception>();
 
@@ -578,7 +578,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime => deltaTime;
 
         internal static void Advance(float dt)
         {
@@ -615,7 +614,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.Error.WriteLine(message);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default) { }
     }
@@ -633,13 +631,13 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-        static bool mouseHeld, mouseDown, dragging;
+        static bool mouseDown, dragging;
         static float mouseX;
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key) || down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetMouseButton(int button) => button == 0 && (mouseHeld || mouseDown || dragging);
+        public static bool GetMouseButton(int button) => button == 0 && (mouseDown || dragging);
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouseX : 0;
         public static Touch GetTouch(int index) => new Touch { fingerId = index };
@@ -663,7 +661,6 @@ namespace UnityEngine
         {
             EndFrame();
             held.Clear();
-            mouseHeld = false;
         }
     }
 
