@@ -459,18 +459,18 @@ namespace UnityEngine
             StartNew();
             if (Time.deltaTime > 0)
             {
-                foreach (var mb in All<MonoBehaviour>()) if (mb.started && mb.enabled) mb.Call("FixedUpdate");
+                CallAll("FixedUpdate");
                 Physics.Step(Time.deltaTime);
             }
             // Agents move before the scripts' Update (Unity's AI update), so a turn made in Update stands.
             AI.NavMeshAgent.StepAll();
             StartNew();
-            foreach (var mb in All<MonoBehaviour>()) if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) mb.Call("Update");
+            CallAll("Update");
             foreach (var inv in invokes.ToList())
             {
                 if (inv.due > Time.time) continue;
                 invokes.Remove(inv);
-                if (inv.owner) CallMethod(inv.owner, inv.method);
+                if (inv.owner) inv.owner.Call(inv.method);
             }
             foreach (var c in coroutines.ToList())
             {
@@ -480,7 +480,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             Animator.StepAll();
             ParticleSystem.StepAll();
-            foreach (var mb in All<MonoBehaviour>()) if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) mb.Call("LateUpdate");
+            CallAll("LateUpdate");
             EndOfFrame();
             Input.EndFrame();
         }
@@ -495,10 +495,10 @@ namespace UnityEngine
                 }
         }
 
-        static void CallMethod(MonoBehaviour mb, string method)
+        static void CallAll(string message)
         {
-            var m = FindMethod(mb.GetType(), method, 0);
-            if (m != null) Guard(() => m.Invoke(mb, null));
+            foreach (var mb in All<MonoBehaviour>())
+                if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) mb.Call(message);
         }
 
         /// <summary>Runs frames of 1/60 s for the given time.</summary>
