@@ -79,7 +79,7 @@ namespace UnityEngine
             clip = null;
         }
 
-        internal override void OnCloned(Dictionary<Object, Object> map) => parameters = new Dictionary<string, float>(parameters);
+        internal override void OnCloned() => parameters = new Dictionary<string, float>(parameters);
 
         internal static void StepAll()
         {
@@ -206,7 +206,7 @@ namespace UnityEngine.AI
         public void ResetPath() => hasPath = false;
 
         internal override void OnEnabledChanged() { if (!enabled) hasPath = false; }
-        internal override void OnCloned(Dictionary<Object, Object> map) => hasPath = false;
+        internal override void OnCloned() => hasPath = false;
 
         internal static void StepAll()
         {

@@ -34,7 +34,7 @@ namespace UnityEngine
         public static void Destroy(Object obj) { if (!(obj is null)) Engine.toDestroy.Add(obj); }
 
         internal Object ShallowCopy() => (Object)MemberwiseClone();
-        internal virtual void OnCloned(Dictionary<Object, Object> map) { }
+        internal virtual void OnCloned() { }
     }
 
     public class GameObject : Object
@@ -106,7 +106,7 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => Engine.Live().FirstOrDefault(g => g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(g => g.tag == tag).ToArray();
 
-        internal override void OnCloned(Dictionary<Object, Object> map) => Engine.Register(this);
+        internal override void OnCloned() => Engine.Register(this);
     }
 
     public class Component : Object
@@ -163,7 +163,7 @@ namespace UnityEngine
             Call(enabled ? "OnEnable" : "OnDisable");
         }
 
-        internal override void OnCloned(Dictionary<Object, Object> map)
+        internal override void OnCloned()
         {
             awoken = started = false;
             messages = new Dictionary<string, Action>();
@@ -321,7 +321,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             CopyTree(root, map);
             foreach (var copy in map.Values.ToList()) Remap(copy, map);
-            foreach (var copy in map.Values.ToList()) copy.OnCloned(map);
+            foreach (var copy in map.Values.ToList()) copy.OnCloned();
             var clone = (GameObject)map[root];
             clone.name = root.name + "(Clone)";
             var t = clone.transform;

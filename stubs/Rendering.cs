@@ -99,7 +99,7 @@ namespace UnityEngine
             set { sharedMaterials[0] = value; instanced = true; }
         }
 
-        internal override void OnCloned(Dictionary<Object, Object> map) => instanced = false;
+        internal override void OnCloned() => instanced = false;
     }
 
     public class Sprite : Object { }
