@@ -220,18 +220,29 @@ namespace UnityEngine.AI
             var to = new Vector3(destination.x - p.x, 0, destination.z - p.z);
             var d = to.magnitude;
             if (d > 1e-4f) transform.rotation = Quaternion.LookRotation(to);
-            if (speed * dt >= d)
+            var next = speed * dt >= d ? new Vector3(destination.x, p.y, destination.z) : p + to * (speed * dt / d);
+            if (Engine.All<NavMeshObstacle>().Any(o => o.Blocks(next) && !o.Blocks(p))) hasPath = false;
+            else
             {
-                transform.position = new Vector3(destination.x, p.y, destination.z);
-                hasPath = false;
+                transform.position = next;
+                if (speed * dt >= d) hasPath = false;
             }
-            else transform.position = p + to * (speed * dt / d);
         }
     }
 
     public class NavMeshObstacle : Behaviour
     {
         public bool carving;
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        /// <summary>Whether an agent at p stands in this obstacle's box on the ground plane, widened by the agent's 0.5 radius.</summary>
+        internal bool Blocks(Vector3 p)
+        {
+            if (!enabled || destroyed || !gameObject.activeInHierarchy) return false;
+            var c = transform.position + center;
+            return Math.Abs(p.x - c.x) < size.x / 2 + 0.5f && Math.Abs(p.z - c.z) < size.z / 2 + 0.5f;
+        }
     }
 
     public class NavMeshSurface : Behaviour

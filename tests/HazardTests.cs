@@ -46,10 +46,14 @@ public class HazardTests
         var host = Play.InLevel("tap 7.5 2", "wait 3", "tap 16.5 6", "wait 4");
         Assert.Equal(0f, GateY);
         Assert.True(Play.Find<NavMeshObstacle>("Gate1").enabled);
+        Assert.True(Play.Player.transform.position.x < 11.5f);
         Play.Player.keycollected = 2;
-        host.Run("tap 11 1");
+        host.Run("tap 9 2");
+        host.Run("wait 1");
+        host.Run("tap 16.5 6");
         host.Run("wait 6");
         Assert.Equal(-5f, GateY, 2);
+        Assert.True(Vector3.Distance(new Vector3(16.5f, 0, 6), Play.Player.transform.position) < 0.01f);
     }
 
     [Fact]

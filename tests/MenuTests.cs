@@ -8,6 +8,8 @@ public class MenuTests
     {
         var host = Play.Start("click Play");
         Assert.True(Scenes.HelpPrompt.activeSelf);
+        Assert.Equal("", host.Run("click Close"));
+        Assert.False(Scenes.HelpPrompt.activeSelf);
         host.Run("click Play");
         host.Run("wait 12");
         Assert.True(Play.Find("GameUI").activeSelf);
