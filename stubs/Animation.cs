@@ -210,22 +210,24 @@ namespace UnityEngine.AI
 
         internal static void StepAll()
         {
+            var obstacles = Engine.All<NavMeshObstacle>().Where(o => o.enabled && !o.destroyed).ToList();
             foreach (var a in Engine.All<NavMeshAgent>())
-                if (a.enabled && a.hasPath && !a.isStopped && !a.destroyed && a.gameObject.activeInHierarchy) a.Walk(Time.deltaTime);
+                if (a.enabled && a.hasPath && !a.isStopped && !a.destroyed && a.gameObject.activeInHierarchy) a.Walk(Time.deltaTime, obstacles);
         }
 
-        void Walk(float dt)
+        void Walk(float dt, List<NavMeshObstacle> obstacles)
         {
             var p = transform.position;
             var to = new Vector3(destination.x - p.x, 0, destination.z - p.z);
             var d = to.magnitude;
             if (d > 1e-4f) transform.rotation = Quaternion.LookRotation(to);
-            var next = speed * dt >= d ? new Vector3(destination.x, p.y, destination.z) : p + to * (speed * dt / d);
-            if (Engine.All<NavMeshObstacle>().Any(o => o.Blocks(next) && !o.Blocks(p))) hasPath = false;
+            var arrives = speed * dt >= d;
+            var next = arrives ? new Vector3(destination.x, p.y, destination.z) : p + to * (speed * dt / d);
+            if (obstacles.Any(o => o.Holds(next) && !o.Holds(p))) hasPath = false;
             else
             {
                 transform.position = next;
-                if (speed * dt >= d) hasPath = false;
+                if (arrives) hasPath = false;
             }
         }
     }
@@ -237,9 +239,8 @@ namespace UnityEngine.AI
         public Vector3 size = Vector3.one;
 
         /// <summary>Whether an agent at p stands in this obstacle's box on the ground plane, widened by the agent's 0.5 radius.</summary>
-        internal bool Blocks(Vector3 p)
+        internal bool Holds(Vector3 p)
         {
-            if (!enabled || destroyed || !gameObject.activeInHierarchy) return false;
             var c = transform.position + center;
             return Math.Abs(p.x - c.x) < size.x / 2 + 0.5f && Math.Abs(p.z - c.z) < size.z / 2 + 0.5f;
         }
