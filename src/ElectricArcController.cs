@@ -22,10 +22,9 @@ public class ElectricArcController : MonoBehaviour
 
     private void Start()
     {
-        MaterialProperty(0);
-
         PS_Arc.Stop();
         AssignMat();
+        MaterialProperty(0);
 
 
         // A random 0.5–5 s delay keeps nodes out of step with each other.

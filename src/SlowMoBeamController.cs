@@ -86,6 +86,7 @@ public class SlowMoBeamController : MonoBehaviour
     {
         if (other.gameObject.layer == 12)
         {
+            StopPlayerEffect();
             playerSpeedRoutine = StartCoroutine(PlayerSpeed());
         }
     }
