@@ -157,6 +157,12 @@ public class SlowMoBeamController : MonoBehaviour
         }
 
         playerscript.player.speed = oriSpeed;
+        playerSpeedRoutine = null;
+    }
+
+    private void OnDestroy()
+    {
+        if (playerSpeedRoutine != null) playerscript.player.speed = oriSpeed;
     }
 
 

@@ -527,7 +527,7 @@ namespace UnityEngine
                 {
                     foreach (var c in g.components)
                     {
-                        if (c is MonoBehaviour mb) StopCoroutines(mb);
+                        if (c is MonoBehaviour mb) Release(mb);
                         c.destroyed = true;
                     }
                     g.destroyed = true;
@@ -538,10 +538,16 @@ namespace UnityEngine
             else if (o is Component c && !(c is Transform))
             {
                 c.gameObject.components.Remove(c);
-                if (c is MonoBehaviour mb) StopCoroutines(mb);
+                if (c is MonoBehaviour mb) Release(mb);
                 c.destroyed = true;
             }
             else o.destroyed = true;
+        }
+
+        static void Release(MonoBehaviour mb)
+        {
+            StopCoroutines(mb);
+            if (mb.awoken) mb.Call("OnDestroy");
         }
 
         /// <summary>Removes every object, as a scene load does.</summary>

@@ -165,12 +165,23 @@ public class HazardTests
     [Fact]
     public void Job12_SlowMoBeamSlowsPlayerForItsDuration()
     {
-        var host = Play.InLevel("tap -6 -2.5", "wait 2.5", "tap -12 -5.2");
+        var host = Play.InLevel("tap -6 -2.5", "wait 2.5");
         var agent = Play.Player.player;
         var speed = agent.speed;
+        var beam = Play.Find<BoxCollider>("SlowMoBeam");
+        Until(host, () => beam.enabled);
+        Until(host, () => !beam.enabled);
+        host.Run("tap -12 -5.2"); // in before the beam's next pulse, which then hits at once
         Until(host, () => agent.speed < speed);
         Assert.InRange(speed / agent.speed, 2.499f, 3.001f);
         Assert.InRange(Until(host, () => agent.speed == speed), 2.9f, 3.1f);
+        Until(host, () => agent.speed < speed);
+        BatteryController.Instance.timer = 1; // the battery runs out while slowed
+        Until(host, () => Play.Player.gameover);
+        host.Run("wait 2");
+        Assert.Equal("", host.Run("click Play"));
+        host.Run("wait 12");
+        Assert.Equal(speed, agent.speed);
     }
 
     [Fact]
