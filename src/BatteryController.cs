@@ -27,7 +27,7 @@ public class BatteryController : MonoBehaviour
     /// </summary>
     [HideInInspector] public float timer, batterylevel = 1f, lightintensity = 0.8f;
     public Light directLight;
-    private new bool firstlowbattery = false;
+    private bool firstlowbattery = false;
     private bool pausegame = true;
     private PlayerController playerscript;
 
@@ -80,7 +80,7 @@ public class BatteryController : MonoBehaviour
         //puting light intensity for android, iphone or super fast devices
         else if (Application.platform == RuntimePlatform.WindowsEditor)
         {
-            directLight.intensity = lightintensity = 0.4f; ;
+            directLight.intensity = lightintensity = 0.4f;
         }
     }
 

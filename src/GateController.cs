@@ -32,7 +32,7 @@ public class GateController : MonoBehaviour
         if(other.gameObject.layer == 12)
         {
            playerscript.facingGate = true;
-           playerscript.currentGate= GetComponent<GateController>().gatenum;
+           playerscript.currentGate= gatenum;
            OpenGate();
         }
     }

@@ -42,9 +42,8 @@ public class KeyPicker : MonoBehaviour
             Destroy(this.gameObject);
             playerscript.keycollected=keynum;
             playerscript.TouchPSColor(keycolor);
-            var _sound = Particle.GetComponent<AudioSource>();
-            _sound.mute = playerscript.sfxstate;
-            GameObject _instance = Instantiate(Particle) as GameObject;
+            Particle.GetComponent<AudioSource>().mute = playerscript.sfxstate;
+            GameObject _instance = Instantiate(Particle);
            PS = _instance.GetComponent<ParticleSystem>();
             var _main = PS.main;
             _main.startColor = keycolor;

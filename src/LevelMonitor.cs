@@ -16,8 +16,6 @@ public class LevelMonitor : MonoBehaviour
         GameObject _player = GameObject.FindGameObjectWithTag("Player");
         playerscript = _player.GetComponent<PlayerController>();
 
-        string _todaysDate = System.DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss");
-
        if(System.DateTime.Now.Month == 12)
         {
             if(System.DateTime.Now.Day == 15)
@@ -34,12 +32,12 @@ public class LevelMonitor : MonoBehaviour
     void XmasTime()
     {
         if (MenuManager.Instance == null) return;
-        GameObject _info = Instantiate(MenuManager.Instance.PS_Snow);
+        Instantiate(MenuManager.Instance.PS_Snow);
         GameObject[] _trees = GameObject.FindGameObjectsWithTag("tree");
         foreach (GameObject _tree in _trees)
         {
             for(int i = 0; i < _tree.transform.childCount; i++) _tree.transform.GetChild(i).gameObject.SetActive(false);
-           GameObject _xmasinfo= Instantiate(MenuManager.Instance.XmasTree,_tree.transform);
+           Instantiate(MenuManager.Instance.XmasTree,_tree.transform);
         }
     }
 

@@ -116,7 +116,7 @@ public class SlowMoBeamController : MonoBehaviour
                 AudioState(beamsfx);
                 PS_Beam.Play();
                 PS_Distortion.Play();
-                bool loops = true; main2.loop = loops; main.loop = loops;
+                main2.loop = true; main.loop = true;
                 Col.enabled = true;
 
             }
@@ -134,7 +134,7 @@ public class SlowMoBeamController : MonoBehaviour
             if (percent > 0.75f)
             {
                 beamsfx.mute = true;
-                bool loops = false; main2.loop = loops; main.loop = loops;
+                main2.loop = false; main.loop = false;
                 Col.enabled = false;
             }
             yield return null;
