@@ -216,7 +216,7 @@ public class BatteryController : MonoBehaviour
     /// once percent reaches 1. With 1.5 s at 60 fps that is about 90 frames. Unscaled time keeps it
     /// running when timeScale is 0.
     /// </summary>
-    private IEnumerator AnimatePanel(Image Panel, float duration, Color32 C, bool begin, bool end)
+    private IEnumerator AnimatePanel(Image Panel, float duration, Color32 targetColor, bool begin, bool end)
     {
         leveltxt.text = "Town " + (MenuManager.Instance.leveltoload + 1);
         leveltxtanime.Play("LevelTextStart");
@@ -226,7 +226,7 @@ public class BatteryController : MonoBehaviour
         {
             //frame based lerp and rate of change will come from out side...
             percent += Time.unscaledDeltaTime / duration;         //exponential change to lerp];
-            Panel.color = Color32.Lerp(Panel.color, C, percent);
+            Panel.color = Color32.Lerp(Panel.color, targetColor, percent);
             yield return null;
         }
 

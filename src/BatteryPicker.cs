@@ -8,8 +8,8 @@ public class BatteryPicker : MonoBehaviour
 
     private void Start()
     {
-        var p = GameObject.FindGameObjectWithTag("batteryui");
-        batteryscript = p.GetComponent<BatteryController>();
+        var batteryObject = GameObject.FindGameObjectWithTag("batteryui");
+        batteryscript = batteryObject.GetComponent<BatteryController>();
 
         var player = GameObject.FindGameObjectWithTag("Player");
         if (player == null) return;
@@ -30,9 +30,9 @@ public class BatteryPicker : MonoBehaviour
 
             // Set on the prefab before Instantiate so the copy inherits the player's sfx setting.
             Particle.GetComponent<AudioSource>().mute = playerscript.sfxstate;
-            var p = Instantiate(Particle);
-            p.transform.parent = other.gameObject.transform;
-            p.transform.position = other.gameObject.transform.position + new Vector3(-0.046f, 2.1f, -0.057f);
+            var effect = Instantiate(Particle);
+            effect.transform.parent = other.gameObject.transform;
+            effect.transform.position = other.gameObject.transform.position + new Vector3(-0.046f, 2.1f, -0.057f);
 
             // Refills to full duration rather than adding to the current charge.
             batteryscript.timer = batteryscript.batteryduration;

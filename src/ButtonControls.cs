@@ -90,10 +90,10 @@ public class ButtonControls : MonoBehaviour
         {
             DestroyUnderline();
 
-            var p = GameObject.Find(btn);
-            var pI = Instantiate(PS);
+            var button = GameObject.Find(btn);
+            var underline = Instantiate(PS);
 
-            pI.transform.SetParent(p.transform, false);
+            underline.transform.SetParent(button.transform, false);
             HideMenuItems(item);
         }
         else
@@ -104,8 +104,8 @@ public class ButtonControls : MonoBehaviour
 
     public void DestroyUnderline()
     {
-        var p = GameObject.FindGameObjectWithTag("buttonPSUI");
-        if (p != null) Destroy(p);
+        var underline = GameObject.FindGameObjectWithTag("buttonPSUI");
+        if (underline != null) Destroy(underline);
 
         HideMenuItems(null);
     }

@@ -26,8 +26,8 @@ public class CameraControl : MonoBehaviour
         curve.postWrapMode = WrapMode.PingPong;
 
 
-        var p = GameObject.FindGameObjectWithTag("Player");
-        playerscript = p.GetComponent<PlayerController>();
+        var player = GameObject.FindGameObjectWithTag("Player");
+        playerscript = player.GetComponent<PlayerController>();
     }
 
     // Update is called once per frame

@@ -29,9 +29,9 @@ public class CheckPoint : MonoBehaviour
 
             // Set on the prefab before Instantiate so the copy inherits the sfx setting.
             Particle.GetComponent<AudioSource>().mute = playerscript.sfxstate;
-            var p = Instantiate(Particle);
-            p.transform.parent = other.gameObject.transform;
-            p.transform.position = other.gameObject.transform.position + new Vector3(-0.046f, 2.1f, -0.057f);
+            var effect = Instantiate(Particle);
+            effect.transform.parent = other.gameObject.transform;
+            effect.transform.position = other.gameObject.transform.position + new Vector3(-0.046f, 2.1f, -0.057f);
         }
     }
 

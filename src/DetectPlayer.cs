@@ -15,8 +15,8 @@ public class DetectPlayer : MonoBehaviour
 
     private void Start()
     {
-        var P = GameObject.FindGameObjectWithTag("Player");
-        playerscript = P.GetComponent<PlayerController>();
+        var player = GameObject.FindGameObjectWithTag("Player");
+        playerscript = player.GetComponent<PlayerController>();
     }
 
     /// <summary>

@@ -13,8 +13,8 @@ public class Detection : MonoBehaviour
 
     private void Start()
     {
-        var P = GameObject.FindGameObjectWithTag("Player");
-        playerscript = P.GetComponent<PlayerController>();
+        var player = GameObject.FindGameObjectWithTag("Player");
+        playerscript = player.GetComponent<PlayerController>();
     }
 
     private void Update()

@@ -39,25 +39,25 @@ public class ElectricArcController : MonoBehaviour
 
     private void AssignMat()
     {
-        var r = model.GetComponent<Renderer>();
+        var renderer = model.GetComponent<Renderer>();
 
         // A new material per node keeps emission changes from reaching others.
-        r.material = ModelMat = new Material(Shader.Find("Standard"));
+        renderer.material = ModelMat = new Material(Shader.Find("Standard"));
 
-        Color C = matcolor;
+        Color tint = matcolor;
 
         // Emission is the colour times intensity. Red 255 at intensity 6 gives (6,0,0), above 1
         // for HDR glow.
-        ModelMat.SetColor("_EmissionColor", C * 2);
+        ModelMat.SetColor("_EmissionColor", tint * 2);
         // The Standard shader shows emission only with this keyword enabled.
         ModelMat.EnableKeyword("_EMISSION");
     }
 
     private void MaterialProperty(float intensity)
     {
-        Color C = matcolor;
+        Color tint = matcolor;
 
-        ModelMat.SetColor("_EmissionColor", C * intensity);
+        ModelMat.SetColor("_EmissionColor", tint * intensity);
         ModelMat.EnableKeyword("_EMISSION");
     }
 

@@ -13,8 +13,8 @@ public class ElectricArcTarget : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        var p = GameObject.FindGameObjectWithTag("Player");
-        playerscript = p.GetComponent<PlayerController>();
+        var player = GameObject.FindGameObjectWithTag("Player");
+        playerscript = player.GetComponent<PlayerController>();
 
         Instance = this;
     }

@@ -101,8 +101,8 @@ public class SlowMoBeamController : MonoBehaviour
     }
     IEnumerator Animate()
     {
-        var main = PS_Beam.main;
-        var main2 = PS_Distortion.main;
+        var beamMain = PS_Beam.main;
+        var distortionMain = PS_Distortion.main;
         float percent = 0;
 
         while (percent < 1)
@@ -116,7 +116,7 @@ public class SlowMoBeamController : MonoBehaviour
                 AudioState(beamsfx);
                 PS_Beam.Play();
                 PS_Distortion.Play();
-                main2.loop = true; main.loop = true;
+                distortionMain.loop = true; beamMain.loop = true;
                 Col.enabled = true;
 
             }
@@ -134,7 +134,7 @@ public class SlowMoBeamController : MonoBehaviour
             if (percent > 0.75f)
             {
                 beamsfx.mute = true;
-                main2.loop = false; main.loop = false;
+                distortionMain.loop = false; beamMain.loop = false;
                 Col.enabled = false;
             }
             yield return null;
