@@ -84,7 +84,7 @@ public class BatteryController : MonoBehaviour
         }
     }
 
-    private void BateryPercentage()
+    private void BatteryPercentage()
     {
         //getting batterylevel in gradient forms so we can produce a battery meter by hand (bars, gradinents)
         batterylevel = timer / batteryduration;
@@ -165,7 +165,7 @@ public class BatteryController : MonoBehaviour
             // Drains one second of charge per second of scaled game time, and only during active
             // play.
             timer -= Time.deltaTime;
-            BateryPercentage();
+            BatteryPercentage();
         }
         else if (playerscript.gameover || playerscript.levelcompleted)
         {
@@ -176,7 +176,7 @@ public class BatteryController : MonoBehaviour
         {
             // Even when paused, held or empty, the display still refreshes, so a refill shows at
             // once.
-            BateryPercentage();
+            BatteryPercentage();
         }
     }
 

@@ -86,7 +86,7 @@ public class PlayerController : MonoBehaviour
 
     public bool navneshcontrol = true;
 
-    public void SetPlayerDestionation(Vector3 destination)
+    public void SetPlayerDestination(Vector3 destination)
     {
         player.SetDestination(destination);
         StartCoroutine(ReachingTarget(destination));
@@ -148,7 +148,7 @@ public class PlayerController : MonoBehaviour
                 if (EventSystem.current.IsPointerOverGameObject())
                     return;
             }
-            SetPlayerDestionation(hit.point);
+            SetPlayerDestination(hit.point);
         }
     }
     void Update()
@@ -188,7 +188,7 @@ public class PlayerController : MonoBehaviour
                 movement = transform.position + (Camera.main.transform.forward * -1.5f);
 
             }
-            SetPlayerDestionation(movement);
+            SetPlayerDestination(movement);
 
         }
     }

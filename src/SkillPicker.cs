@@ -9,7 +9,7 @@ public class SkillPicker : MonoBehaviour
     [SerializeField] int[] skillpicked;
     [SerializeField] List<int> skillpickedlist = new List<int>();
 
-    LevelMonitor levemonitor;
+    LevelMonitor levelmonitor;
     void Start()
     {
         try
@@ -38,9 +38,9 @@ public class SkillPicker : MonoBehaviour
 
     void SkillperLevelCheck()
     {
-        if (!skillpickedlist.Contains(levemonitor.currentLevel))
+        if (!skillpickedlist.Contains(levelmonitor.currentLevel))
         {
-            skillpickedlist.Add(levemonitor.currentLevel);
+            skillpickedlist.Add(levelmonitor.currentLevel);
         }
 
         skillpicked = skillpickedlist.ToArray();
@@ -79,18 +79,18 @@ public class SkillPicker : MonoBehaviour
 
     void SpawnPS(GameObject ps, GameObject player)
     {
-        GameObject skillColleccted = Instantiate(ps);
-        skillColleccted.transform.parent = player.transform;
-        skillColleccted.transform.position = player.transform.position + new Vector3(-0.046f, 2.1f, -0.057f);
+        GameObject skillCollected = Instantiate(ps);
+        skillCollected.transform.parent = player.transform;
+        skillCollected.transform.position = player.transform.position + new Vector3(-0.046f, 2.1f, -0.057f);
     }
 
     IEnumerator CheckCurrentLevel()
     {
         yield return new WaitForSeconds(0.25f);
         GameObject Level = GameObject.FindGameObjectWithTag("level");
-        levemonitor = Level.GetComponent<LevelMonitor>();
+        levelmonitor = Level.GetComponent<LevelMonitor>();
 
-        if (skillpickedlist.Contains(levemonitor.currentLevel))
+        if (skillpickedlist.Contains(levelmonitor.currentLevel))
         {
             this.gameObject.SetActive(false);
         }
