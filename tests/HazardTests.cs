@@ -24,7 +24,7 @@ public class HazardTests
     static float GateY => Play.Find("Gate1").transform.position.y;
 
     [Fact]
-    public void Job08_KeyOpensGateOfItsNumber_GateShowsKeyColour()
+    public void KeyOpensGateOfItsNumber_GateShowsKeyColour()
     {
         var host = Play.InLevel();
         var colour = Play.Find<KeyPicker>("Key1").keycolor;
@@ -41,7 +41,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job08_LowerKeyKeepsGateShut_HigherKeyOpensIt()
+    public void LowerKeyKeepsGateShut_HigherKeyOpensIt()
     {
         var host = Play.InLevel("tap 7.5 2", "wait 3", "tap 16.5 6", "wait 4");
         Assert.Equal(0f, GateY);
@@ -57,7 +57,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job09_EnemyPatrolsPausing_SeesPlayerInRayCone()
+    public void EnemyPatrolsPausing_SeesPlayerInRayCone()
     {
         var host = Play.InLevel();
         var enemy = Play.Find<EnemyController>("Enemy");
@@ -86,7 +86,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job09_OutsideConeOrBehindCoverNotSeen()
+    public void OutsideConeOrBehindCoverNotSeen()
     {
         var host = Play.InLevel();
         var e = Play.Find("Enemy").transform;
@@ -107,7 +107,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job10_LaserKills_ButtonTurnsLasersOffAndSavesIt()
+    public void LaserKills_ButtonTurnsLasersOffAndSavesIt()
     {
         Play.InLevel("tap -6 6", "wait 3");
         Assert.Equal("Enemy", Play.Player.gameoverType);
@@ -126,7 +126,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job11_ArcGlowsAndPlaysInCycles_DrainsPlayerInReach()
+    public void ArcGlowsAndPlaysInCycles_DrainsPlayerInReach()
     {
         var host = Play.InLevel();
         var model = Play.Find<Renderer>("ArcModel");
@@ -148,7 +148,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job11_ArcHitsStopDrainingBelowZero()
+    public void ArcHitsStopDrainingBelowZero()
     {
         var host = Play.InLevel();
         // Paused: no drain by time and no game over, so only arc hits move the timer.
@@ -163,7 +163,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job12_SlowMoBeamSlowsPlayerForItsDuration()
+    public void SlowMoBeamSlowsPlayerForItsDuration()
     {
         var host = Play.InLevel("tap -6 -2.5", "wait 2.5");
         var agent = Play.Player.player;
@@ -185,7 +185,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job21_ReviveAtCheckpoint_SavedGateOpenAndLasersOff()
+    public void ReviveAtCheckpoint_SavedGateOpenAndLasersOff()
     {
         var host = Play.InLevel("tap 0 -8", "wait 3");
         PlayerPrefs.SetInt("currentGate", 1);
@@ -202,7 +202,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job21_ReviveOnlyWithCheckpoint_SkippedOrFailedAdDoesNotRevive()
+    public void ReviveOnlyWithCheckpoint_SkippedOrFailedAdDoesNotRevive()
     {
         Play.InLevel("tap -6 6", "wait 3");
         Assert.True(Play.Player.gameover);
@@ -221,7 +221,7 @@ public class HazardTests
     }
 
     [Fact]
-    public void Job27_XmasTimeAddsSnowAndChristmasTrees()
+    public void XmasTimeAddsSnowAndChristmasTrees()
     {
         var host = Play.InLevel();
         GameObject.FindGameObjectWithTag("level").SendMessage("XmasTime");

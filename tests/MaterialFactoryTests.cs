@@ -9,7 +9,7 @@ using Xunit;
 public class MaterialFactoryTests
 {
     [Fact]
-    public void Job32_OneMaterialPerShaderName_DestroyedOnDispose()
+    public void OneMaterialPerShaderName_DestroyedOnDispose()
     {
         Engine.Reset();
         Shader.Register("Hidden/Post FX/Blit");

@@ -14,7 +14,7 @@ public class MenuFlowTests
     static string[] Shown() => Enumerable.Range(0, 4).Select(i => Scenes.Panels.transform.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name).ToArray();
 
     [Fact]
-    public void Job02_SkipIntroPan()
+    public void SkipIntroPan()
     {
         Play.Start("click Play", "click Play", "wait 4", "click Skip", "wait 1.1");
         Assert.False(B("Skip").activeSelf);
@@ -24,7 +24,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job19_PauseResumeAndQuit()
+    public void PauseResumeAndQuit()
     {
         var host = Play.InLevel("key Escape");
         var t = Timer;
@@ -44,7 +44,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job20_RetryPlaysLevelAgainFromStart()
+    public void RetryPlaysLevelAgainFromStart()
     {
         var host = Play.InLevel("tap 8 0", "wait 3");
         var level = GameObject.FindGameObjectWithTag("level");
@@ -61,7 +61,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job22_LevelsPanelOpensUnlockedLevelsOnly()
+    public void LevelsPanelOpensUnlockedLevelsOnly()
     {
         var host = Play.Start("click Levels", "click Level1");
         Assert.True(Open("Level1"));
@@ -78,7 +78,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job23_SettingsApplyAndAreReadBack()
+    public void SettingsApplyAndAreReadBack()
     {
         var host = Play.Start("click Settings", "choose Quality 2", "choose Sensitivity 3", "click Music", "click Sound");
         Assert.Equal(3, QualitySettings.GetQualityLevel());
@@ -102,7 +102,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job24_ResetRestoresStart()
+    public void ResetRestoresStart()
     {
         Play.Start("click Settings", "choose Quality 2", "choose Controls 2", "choose Sensitivity 3", "click Play");
         PlayerPrefs.SetInt("Level", 1);
@@ -117,7 +117,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job25_TabsOpenTheirPanelUnderOneUnderline()
+    public void TabsOpenTheirPanelUnderOneUnderline()
     {
         var host = Play.Start();
         foreach (var (tab, panel) in new[] { ("Levels", "LevelsPanel"), ("Store", "StorePanel"), ("Settings", "SettingsPanel"), ("Help", "HelpPanel"), ("Play", null) })
@@ -131,7 +131,7 @@ public class MenuFlowTests
     }
 
     [Fact]
-    public void Job26_HelpPagesAndSlideShow()
+    public void HelpPagesAndSlideShow()
     {
         var host = Play.Start("click Help");
         foreach (var (cmd, title, page) in new[] { ("", "STORY", 0), ("Next", "CONTROLS", 1), ("Next", "INTERACTIONS", 2), ("Next", "SKILLS", 3), ("Next", "AIM", 4), ("Previous", "SKILLS", 3) })

@@ -4,7 +4,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void Job01_FirstPlayShowsHelp_SecondPlayStartsLevelOne()
+    public void FirstPlayShowsHelp_SecondPlayStartsLevelOne()
     {
         var host = Play.Start("click Play");
         Assert.True(Scenes.HelpPrompt.activeSelf);

@@ -16,7 +16,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job03_DoubleTapWalksInModes0And1()
+    public void DoubleTapWalksInModes0And1()
     {
         foreach (var mode in new[] { 0, 1 })
         {
@@ -35,7 +35,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job03_SingleSlowOrOffGroundTapsDoNotWalk()
+    public void SingleSlowOrOffGroundTapsDoNotWalk()
     {
         Play.InLevel();
         var ground = new Vector3(3, 0, 3);
@@ -50,7 +50,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job04_DirectionButtonsMoveAlongCamera()
+    public void DirectionButtonsMoveAlongCamera()
     {
         var host = Level(2);
         foreach (var button in new[] { "Forward", "Right" })
@@ -71,7 +71,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job05_CameraFollowsSwaysAndTurnsBySwipe()
+    public void CameraFollowsSwaysAndTurnsBySwipe()
     {
         var host = Play.InLevel("tap 3 3", "wait 0.5");
         var rig = Play.Find("CameraRig").transform;
@@ -91,7 +91,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job06_BatteryDrainsDimsWarnsAndEnds()
+    public void BatteryDrainsDimsWarnsAndEnds()
     {
         var host = Play.InLevel("wait 1");
         var b = BatteryController.Instance;
@@ -112,7 +112,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job07_PickupRefillsAndBatteryRecovers()
+    public void PickupRefillsAndBatteryRecovers()
     {
         var host = Play.InLevel();
         var b = BatteryController.Instance;
@@ -128,7 +128,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job13_CrouchZone()
+    public void CrouchZone()
     {
         var host = Play.InLevel("tap -2.5 6.5", "wait 3", "tap 3.5 6.5", "wait 0.7");
         var anim = Play.Player.playeranimation;
@@ -138,7 +138,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job14_Checkpoint()
+    public void Checkpoint()
     {
         Play.InLevel("tap 0 -9", "wait 3");
         var checkpoint = Play.Find("Checkpoint");
@@ -147,7 +147,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job28_HoverAndSkillFacesCamera()
+    public void HoverAndSkillFacesCamera()
     {
         Play.InLevel("wait 0.5");
         var curve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1.5f), new Keyframe(2, 1)) { postWrapMode = WrapMode.PingPong };
@@ -159,7 +159,7 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job29_LampFollowsHandAndFacesTarget()
+    public void LampFollowsHandAndFacesTarget()
     {
         var host = Play.InLevel();
         var lamp = Play.Find("Lamp").transform;
@@ -173,14 +173,14 @@ public class MovementTests
     }
 
     [Fact]
-    public void Job30_LevelBuildsNavMesh()
+    public void LevelBuildsNavMesh()
     {
         Play.InLevel();
         Assert.True(Play.Find<NavMeshSurface>("Ground").built);
     }
 
     [Fact]
-    public void Job31_WheelMotionAmount()
+    public void WheelMotionAmount()
     {
         Engine.Reset();
         var wheel = new GameObject("Wheel");

@@ -24,7 +24,7 @@ public class ProgressTests
     static bool Anim(string o, string p) => Play.Find(o).GetComponent<Animator>().GetBool(p);
 
     [Fact]
-    public void Job15_SkillPickupGivesOneSkillOncePerLevel()
+    public void SkillPickupGivesOneSkillOncePerLevel()
     {
         var host = Play.InLevel();
         var pick = Play.Find("SkillPickup");
@@ -42,7 +42,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void Job16_SkillsBatteryHoldSpeedDashMasterKey()
+    public void SkillsBatteryHoldSpeedDashMasterKey()
     {
         var host = Saved("", ("BatteryHold", 1), ("SpeedDash", 1), ("MasterKey", 1));
         Do(host, "click Play", "wait 12", "click SkillBattery");
@@ -81,7 +81,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void Job17_CompleteLevelOneAtTheConsole()
+    public void CompleteLevelOneAtTheConsole()
     {
         var host = Play.InLevel("tap -2 -8", "wait 3");
         var ads = Advertisement.shownCount;
@@ -101,7 +101,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void Job18_FinishLastLevelShowsEndingThenMenu()
+    public void FinishLastLevelShowsEndingThenMenu()
     {
         var host = Saved("", ("Level", 1));
         Do(host, "click Levels", "click Level2", "wait 12", "tap 0 8", "wait 8");
