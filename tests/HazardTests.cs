@@ -14,13 +14,6 @@ public class HazardTests
         agent.enabled = true;
     }
 
-    static float Until(Host host, Func<bool> done)
-    {
-        var t = 0f;
-        for (; !done() && t < 20; t += 0.05f) host.Run("wait 0.05");
-        return t;
-    }
-
     static float GateY => Play.Find("Gate1").transform.position.y;
 
     [Fact]
@@ -75,7 +68,7 @@ public class HazardTests
         Assert.Equal(-4f, min, 3);
         Assert.Equal(4f, max, 3);
         Assert.InRange(longest, 1.6f, 2.6f);
-        Until(host, () => Math.Abs(e.position.x) < 2);
+        Play.Until(host, () => Math.Abs(e.position.x) < 2);
         var p = e.position + Quaternion.Euler(0, 20, 0) * e.forward * 3;
         Put(p);
         host.Run("wait 0.1");
@@ -90,7 +83,7 @@ public class HazardTests
     {
         var host = Play.InLevel();
         var e = Play.Find("Enemy").transform;
-        Until(host, () => Math.Abs(e.position.x) == 4);
+        Play.Until(host, () => Math.Abs(e.position.x) == 4);
         Put(e.position - e.forward * 3);
         host.Run("wait 0.3");
         Put(e.position + e.right * 3);
@@ -169,15 +162,15 @@ public class HazardTests
         var agent = Play.Player.player;
         var speed = agent.speed;
         var beam = Play.Find<BoxCollider>("SlowMoBeam");
-        Until(host, () => beam.enabled);
-        Until(host, () => !beam.enabled);
+        Play.Until(host, () => beam.enabled);
+        Play.Until(host, () => !beam.enabled);
         host.Run("tap -12 -5.2"); // in before the beam's next pulse, which then hits at once
-        Until(host, () => agent.speed < speed);
+        Play.Until(host, () => agent.speed < speed);
         Assert.InRange(speed / agent.speed, 2.499f, 3.001f);
-        Assert.InRange(Until(host, () => agent.speed == speed), 2.9f, 3.1f);
-        Until(host, () => agent.speed < speed);
+        Assert.InRange(Play.Until(host, () => agent.speed == speed), 2.9f, 3.1f);
+        Play.Until(host, () => agent.speed < speed);
         BatteryController.Instance.timer = 1; // the battery runs out while slowed
-        Until(host, () => Play.Player.gameover);
+        Play.Until(host, () => Play.Player.gameover);
         host.Run("wait 2");
         Assert.Equal("", host.Run("click Play"));
         host.Run("wait 12");

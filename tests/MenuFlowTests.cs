@@ -6,9 +6,7 @@ using Xunit;
 
 public class MenuFlowTests
 {
-    static void Do(Host h, params string[] commands) { foreach (var c in commands) Assert.Equal("", h.Run(c)); }
     static GameObject B(string name) => Scenes.Buttons[name].button;
-    static bool Open(string level) => B(level).GetComponent<Button>().interactable;
     static string Text(string name) => Play.Find<TextMeshProUGUI>(name).text;
     static float Timer => BatteryController.Instance.timer;
     static string[] Shown() => Enumerable.Range(0, 4).Select(i => Scenes.Panels.transform.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name).ToArray();
@@ -28,18 +26,18 @@ public class MenuFlowTests
     {
         var host = Play.InLevel("key Escape");
         var t = Timer;
-        Do(host, "wait 2");
+        Play.Do(host, "wait 2");
         Assert.Contains("menu \"Resume\"", host.Look());
         Assert.Equal((0f, t), (Time.timeScale, Timer));
-        Do(host, "click Play", "wait 3");
+        Play.Do(host, "click Play", "wait 3");
         Assert.Equal(1, Time.timeScale);
         Assert.False(Play.Player.GamePaused);
         Assert.True(Timer < t);
-        Do(host, "click Pause", "wait 1");
+        Play.Do(host, "click Pause", "wait 1");
         Assert.Contains("menu \"Resume\"", host.Look());
-        Do(host, "key Escape");
+        Play.Do(host, "key Escape");
         Assert.True(Scenes.QuitPrompt.activeSelf);
-        Do(host, "click Quit");
+        Play.Do(host, "click Quit");
         Assert.True(host.Quit);
     }
 
@@ -49,14 +47,14 @@ public class MenuFlowTests
         var host = Play.InLevel("tap 8 0", "wait 3");
         var level = GameObject.FindGameObjectWithTag("level");
         Assert.Null(Play.Find("BatteryPickup"));
-        Do(host, "wait 62");
+        Play.Do(host, "wait 62");
         Assert.Contains("menu \"Retry\"", host.Look());
-        Do(host, "click Play", "wait 3");
+        Play.Do(host, "click Play", "wait 3");
         Assert.Equal(Vector3.zero, Play.Player.transform.position);
         Assert.Equal(BatteryController.Instance.batteryduration, Timer);
         Assert.True(level == null);
         Assert.NotNull(Play.Find("BatteryPickup"));
-        Do(host, "wait 9");
+        Play.Do(host, "wait 9");
         Assert.False(Play.Player.GamePaused);
     }
 
@@ -64,14 +62,14 @@ public class MenuFlowTests
     public void LevelsPanelOpensUnlockedLevelsOnly()
     {
         var host = Play.Start("click Levels", "click Level1");
-        Assert.True(Open("Level1"));
-        Assert.False(Open("Level2"));
+        Assert.True(Play.Open("Level1"));
+        Assert.False(Play.Open("Level2"));
         Assert.Equal("Level2 is not interactable", host.Run("click Level2"));
         PlayerPrefs.SetInt("Level", 1);
         host = new Host();
-        Do(host, "click Levels");
-        Assert.True(Open("Level1") && Open("Level2"));
-        Do(host, "click Level1", "wait 12");
+        Play.Do(host, "click Levels");
+        Assert.True(Play.Open("Level1") && Play.Open("Level2"));
+        Play.Do(host, "click Level1", "wait 12");
         Assert.Equal(0, GameObject.FindGameObjectWithTag("level").GetComponent<LevelMonitor>().currentLevel);
         Assert.Contains("level text \"Town 1\"", host.Look());
         Assert.False(Play.Player.GamePaused);
@@ -86,14 +84,14 @@ public class MenuFlowTests
         Assert.True(Scenes.Music.mute && Scenes.Sound.mute && Play.Player.sfxstate);
         foreach (var (m, nav, mixed, cam, navi) in new[] { (2, false, false, true, true), (0, true, false, false, false), (1, true, true, true, false) })
         {
-            Do(host, "choose Controls " + m);
+            Play.Do(host, "choose Controls " + m);
             Assert.Equal((nav, mixed), (Play.Player.navneshcontrol, Play.Player.mixedcontrol));
             Assert.Equal((cam, navi, cam), (B("CameraButton").activeSelf, B("Forward").transform.parent.gameObject.activeSelf, Scenes.Sensitivity.gameObject.activeSelf));
             Assert.Equal(m, PlayerPrefs.GetInt("S_Controls"));
         }
         for (var i = 0; i < 2; i++)
         {
-            if (i == 1) Do(host = new Host(), "click Settings");
+            if (i == 1) Play.Do(host = new Host(), "click Settings");
             Assert.Equal(3f, Play.Find<SwipeRotateCamera>("CameraRig").sensitivity);
             Assert.Equal("3", Text("SensitivityText"));
             Assert.Equal((2, 1), (Scenes.Quality.value, Scenes.Controls.value));
@@ -107,10 +105,10 @@ public class MenuFlowTests
         Play.Start("click Settings", "choose Quality 2", "choose Controls 2", "choose Sensitivity 3", "click Play");
         PlayerPrefs.SetInt("Level", 1);
         var host = new Host();
-        Do(host, "click Play", "wait 12", "key Escape", "wait 1", "click Settings", "click Reset");
+        Play.Do(host, "click Play", "wait 12", "key Escape", "wait 1", "click Settings", "click Reset");
         Assert.False(PlayerPrefs.HasKey("Level") || PlayerPrefs.HasKey("firstLaunch"));
-        Assert.True(Open("Level1"));
-        Assert.False(Open("Level2"));
+        Assert.True(Play.Open("Level1"));
+        Assert.False(Play.Open("Level2"));
         Assert.Contains("menu \"Play\"", host.Look());
         Assert.Equal((0, 0, 1f), (Scenes.Quality.value, Scenes.Controls.value, Scenes.Sensitivity.value));
         Assert.Equal("1", Text("SensitivityText"));
@@ -122,7 +120,7 @@ public class MenuFlowTests
         var host = Play.Start();
         foreach (var (tab, panel) in new[] { ("Levels", "LevelsPanel"), ("Store", "StorePanel"), ("Settings", "SettingsPanel"), ("Help", "HelpPanel"), ("Play", null) })
         {
-            Do(host, "click " + tab);
+            Play.Do(host, "click " + tab);
             Assert.Equal(panel == null ? new string[0] : new[] { panel }, Shown());
             var lines = GameObject.FindGameObjectsWithTag("buttonPSUI");
             Assert.Single(lines);
@@ -136,16 +134,16 @@ public class MenuFlowTests
         var host = Play.Start("click Help");
         foreach (var (cmd, title, page) in new[] { ("", "STORY", 0), ("Next", "CONTROLS", 1), ("Next", "INTERACTIONS", 2), ("Next", "SKILLS", 3), ("Next", "AIM", 4), ("Previous", "SKILLS", 3) })
         {
-            if (cmd != "") Do(host, "click " + cmd);
+            if (cmd != "") Play.Do(host, "click " + cmd);
             Assert.Equal(title, Text("Title"));
             Assert.Equal(new[] { page }, Enumerable.Range(0, 5).Where(i => Play.Find("Page" + i) != null));
             Assert.Equal((page > 0, page < 4), (B("Previous").activeSelf, B("Next").activeSelf));
             if (page != 2) continue;
             var img = Play.Find<Image>("SlideImage");
             Assert.True(img.fillAmount < 0.1f);
-            Do(host, "wait 0.5");
+            Play.Do(host, "wait 0.5");
             Assert.Equal(1f, img.fillAmount);
-            Do(host, "wait 1.6");
+            Play.Do(host, "wait 1.6");
             Assert.Equal("Slide1", img.sprite.name);
             Assert.Equal((false, true), (Play.Find("Slide0") != null, Play.Find("Slide1") != null));
         }
@@ -157,7 +155,7 @@ public class MenuFlowTests
         var host = Play.Start("click Help", "click Next", "click Previous");
         Assert.Equal("Previous is not on screen", host.Run("click Previous"));
         Scenes.Buttons["Previous"].press(); // hidden there: pressed as its onClick would be
-        Do(host, "wait 0.1");
+        Play.Do(host, "wait 0.1");
         Assert.False(B("Previous").activeSelf);
         Assert.Equal("STORY", Text("Title"));
         Assert.NotNull(Play.Find("Page0"));
@@ -169,7 +167,7 @@ public class MenuFlowTests
         var host = Play.Start();
         foreach (var tab in new[] { "Levels", "Store", "Settings", "Help" })
         {
-            Do(host, "click " + tab, "click " + tab);
+            Play.Do(host, "click " + tab, "click " + tab);
             Assert.Empty(Shown());
             Assert.Empty(GameObject.FindGameObjectsWithTag("buttonPSUI"));
         }

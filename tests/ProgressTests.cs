@@ -1,15 +1,10 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class ProgressTests
 {
-    static void Do(Host h, params string[] cs) { foreach (var c in cs) Assert.Equal("", h.Run(c)); }
-
-    static void Until(Host h, System.Func<bool> c) { for (var i = 0; i < 100 && !c(); i++) Do(h, "wait 0.1"); }
-
     static Host Saved(string skills, params (string, int)[] prefs)
     {
         PlayerPrefs.DeleteAll();
@@ -20,7 +15,6 @@ public class ProgressTests
     }
 
     static int Pref(string k) => PlayerPrefs.GetInt(k);
-    static bool Open(string b) => Scenes.Buttons[b].button.GetComponent<Button>().interactable;
     static bool Anim(string o, string p) => Play.Find(o).GetComponent<Animator>().GetBool(p);
 
     [Fact]
@@ -28,15 +22,15 @@ public class ProgressTests
     {
         var host = Play.InLevel();
         var pick = Play.Find("SkillPickup");
-        Do(host, "tap -8 0", "wait 3");
+        Play.Do(host, "tap -8 0", "wait 3");
         var s = SkillsManager.Instance;
         Assert.Equal(1, s.holdCount + s.dashCount + s.mkeyCount);
         Assert.Equal((s.holdCount, s.dashCount, s.mkeyCount), (Pref("BatteryHold"), Pref("SpeedDash"), Pref("MasterKey")));
         Assert.True(pick == null);
         Assert.Equal("0", PlayerPrefs.GetString("skillspickedarray"));
-        Do(host, "wait 60");
+        Play.Do(host, "wait 60");
         Assert.Contains("menu \"Retry\"", host.Look());
-        Do(host, "click Play", "wait 12");
+        Play.Do(host, "click Play", "wait 12");
         Assert.Null(Play.Find("SkillPickup"));
         Assert.NotNull(Play.Find("BatteryPickup"));
     }
@@ -45,35 +39,35 @@ public class ProgressTests
     public void SkillsBatteryHoldSpeedDashMasterKey()
     {
         var host = Saved("", ("BatteryHold", 1), ("SpeedDash", 1), ("MasterKey", 1));
-        Do(host, "click Play", "wait 12", "click SkillBattery");
+        Play.Do(host, "click Play", "wait 12", "click SkillBattery");
         var b = BatteryController.Instance;
         var t = b.timer;
         Assert.Equal((0, 0), (SkillsManager.Instance.holdCount, Pref("BatteryHold")));
-        Do(host, "wait 4.9");
+        Play.Do(host, "wait 4.9");
         Assert.Equal(t, b.timer);
-        Do(host, "wait 0.5");
+        Play.Do(host, "wait 0.5");
         Assert.True(b.timer < t);
         Assert.Equal("SkillBattery is not on screen", host.Run("click SkillBattery"));
 
         var agent = Play.Player.player;
         var beam = Play.Find("SlowMoBeam").GetComponent<BoxCollider>();
-        Do(host, "tap -6 -3", "wait 2");
-        Until(host, () => beam.enabled);
-        Until(host, () => !beam.enabled);
-        Do(host, "tap -12 -4");
-        Until(host, () => agent.speed < 3.5f);
+        Play.Do(host, "tap -6 -3", "wait 2");
+        Play.Until(host, () => beam.enabled);
+        Play.Until(host, () => !beam.enabled);
+        Play.Do(host, "tap -12 -4");
+        Play.Until(host, () => agent.speed < 3.5f);
         Assert.InRange(agent.speed, 3.5f / 3, 3.5f / 2.5f);
-        Do(host, "click SkillSpeed", "tap -9 -1");
+        Play.Do(host, "click SkillSpeed", "tap -9 -1");
         var dash = agent.speed;
         Assert.InRange(dash, 3.5f * 1.6f, 3.5f * 2);
-        Do(host, "wait 4.5");
+        Play.Do(host, "wait 4.5");
         Assert.Equal((dash, 0, 0), (agent.speed, SkillsManager.Instance.dashCount, Pref("SpeedDash")));
-        Do(host, "wait 0.6");
+        Play.Do(host, "wait 0.6");
         Assert.Equal(3.5f, agent.speed);
         Assert.Equal("SkillSpeed is not on screen", host.Run("click SkillSpeed"));
 
         Assert.Equal("SkillKey is not interactable", host.Run("click SkillKey"));
-        Do(host, "tap 12 -3", "wait 6.5", "tap 12 7", "wait 2", "click SkillKey", "wait 4.5");
+        Play.Do(host, "tap 12 -3", "wait 6.5", "tap 12 7", "wait 2", "click SkillKey", "wait 4.5");
         Assert.Equal((0, 0), (SkillsManager.Instance.mkeyCount, Pref("MasterKey")));
         Assert.Equal(-5, Play.Find("Gate1").transform.position.y, 1);
         Assert.Equal(0, Play.Player.keycollected); // the master key is only lent for that gate
@@ -86,17 +80,17 @@ public class ProgressTests
         var host = Play.InLevel("tap -2 -8", "wait 3");
         var ads = Advertisement.shownCount;
         var light = Play.Find("ConsoleLight").GetComponent<Light>();
-        Do(host, "tap -4 -14", "wait 5");
+        Play.Do(host, "tap -4 -14", "wait 5");
         Assert.Equal(new Vector3(-4, 0, -11), Play.Player.transform.position);
         Assert.True(Play.Player.playeranimation.GetBool("win"));
         Assert.True(Anim("Enemy", "playerwin"));
-        Do(host, "wait 4");
+        Play.Do(host, "wait 4");
         Assert.Equal((Color)new Color32(0, 121, 255, 255), light.color);
         Assert.Equal(light.color, Play.Find("Console").GetComponent<Renderer>().sharedMaterials[1].GetColor("_EmissionColor"));
         Assert.Equal(1, Pref("Level"));
         Assert.Contains("menu \"Next\"", host.Look());
         Assert.Equal(ads + 1, Advertisement.shownCount);
-        Do(host, "click Play", "wait 12");
+        Play.Do(host, "click Play", "wait 12");
         Assert.Equal(1, GameObject.FindGameObjectWithTag("level").GetComponent<LevelMonitor>().currentLevel);
     }
 
@@ -104,25 +98,25 @@ public class ProgressTests
     public void FinishLastLevelShowsEndingThenMenu()
     {
         var host = Saved("", ("Level", 1));
-        Do(host, "click Levels", "click Level2", "wait 12", "tap 0 8", "wait 8");
+        Play.Do(host, "click Levels", "click Level2", "wait 12", "tap 0 8", "wait 8");
         Assert.Equal((1, 1), (Pref("Complete"), SceneManager.GetActiveScene().buildIndex));
         Assert.False(Anim("Character", "surprise"));
-        Do(host, "wait 3");
+        Play.Do(host, "wait 3");
         Assert.Equal(new Vector3(6, 0, 0), Play.Find("Character").transform.position);
         Assert.True(Anim("Character", "surprise"));
-        Do(host, "click Menu", "wait 1");
+        Play.Do(host, "click Menu", "wait 1");
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-        Assert.True(Open("Level1") && Open("Level2"));
+        Assert.True(Play.Open("Level1") && Play.Open("Level2"));
     }
 
     [Fact]
     public void Rule_SkillPickupHiddenOnLevelAlreadyTakenOn()
     {
         var host = Saved("1");
-        Do(host, "click Play", "wait 12");
+        Play.Do(host, "click Play", "wait 12");
         Assert.NotNull(Play.Find("SkillPickup"));
         host = Saved("1,0");
-        Do(host, "click Play", "wait 12");
+        Play.Do(host, "click Play", "wait 12");
         Assert.Null(Play.Find("SkillPickup"));
         Assert.NotNull(Play.Find("BatteryPickup"));
     }
@@ -131,9 +125,9 @@ public class ProgressTests
     public void Rule_CompletingEarlierLevelKeepsSavedLevel()
     {
         var host = Saved("", ("Level", 1));
-        Do(host, "click Levels", "click Level1", "wait 12", "tap -2 -8", "wait 3", "tap -4 -14", "wait 9");
+        Play.Do(host, "click Levels", "click Level1", "wait 12", "tap -2 -8", "wait 3", "tap -4 -14", "wait 9");
         Assert.True(Play.Player.levelcompleted);
         Assert.Equal(1, Pref("Level"));
-        Assert.True(Open("Level1") && Open("Level2"));
+        Assert.True(Play.Open("Level1") && Play.Open("Level2"));
     }
 }
